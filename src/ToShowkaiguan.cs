@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using System.Data.SQLite;
+using Maticsoft.DBUtility;
+using System.Data;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using IxlaDex.Util;
+
+namespace IxlaDex
+{
+    //执行模式与事务设置
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class ToShowkaiguan : IExternalCommand//模态
+    {
+
+        public List<String> user;
+        [STAThread]
+        //定义个获取SQLITE数据库地址的方法：
+        public String getyizukupath()
+        {
+            ZUKUPath zp = new ZUKUPath();
+            string a = zp.ConnectionSqlite;
+            return a;
+        }
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            string sql3 = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
+            DataSet dt3 = DbHelperSqlite.Query(sql3);
+            //判断sqlieta数据库有无数据-- 即登陆用户是否为空
+            if (dt3.Tables[0].Rows.Count <= 0)
+            {
+                //因为要第一次加载要载入不同界面啊！------- 所以第一个是模块id--第二个是界面大小
+                using (Login lo = new Login(44, 225))
+                {
+                    lo.ShowDialog();
+                }
+            
+            }
+            else
+            {
+                //第一次是判断sqlite有无数据---有数据则取第一单的
+                string sql2 = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
+                DataSet dt7 = DbHelperSqlite.Query(sql2);
+            string fal = "";
+            string falN = "";
+            fal = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
+            falN = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
+
+            checkandlogin ca = new checkandlogin();
+                ca.check(44, 225);//根据模块取值 取以2结尾的和picturebox一一对应
+                string path = ca.getpath;
+                //接收view界面传送的对象
+                View.ShowWindow form = ca.getform;
+
+                //判断--------------------
+                //如果窗口被点击载入就执行
+                if (form.DialogResult == DialogResult.OK)
+                {
+                    Autodesk.Revit.DB.Document doc = commandData.Application.ActiveUIDocument.Document;
+                    if (path == "" || path == null)
+                    {
+                        MessageBox.Show("未选择");
+                        return Result.Succeeded;
+                    }
+                    //先执行事务
+                    Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(doc, "www");
+                    transaction.Start();
+
+                    try
+                    {
+                        bool a = doc.LoadFamily(path);
+                        if (a != true)
+                        {
+                            MessageBox.Show("请查看是否已载入！");
+                        }
+                        else
+                        {
+                            //更新数据的方法
+                            String str = "update bim_plug_content set download='1' where content_id='" + ca.getcontentgotorevit + "'";
+                            using (SQLiteConnection conn = new SQLiteConnection(getyizukupath()))
+                            {
+                                conn.Open();
+                                try
+                                {
+                                    using (SQLiteCommand cmdis = new SQLiteCommand(str, conn))
+                                    {
+                                        int rows = cmdis.ExecuteNonQuery();
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    conn.Close();
+                                    MessageBox.Show("加入失败！");
+                                    throw ex;
+                                }
+                            }
+                            MessageBox.Show("载入成功");
+                        }
+                        // Commit runs whether or not the family loaded. An exception from the
+                        // SQLite update skips it.
+                        transaction.Commit();
+                    }
+                    catch (ApplicationException e)
+                    {
+                        MessageBox.Show("文件加载失败！请联系管理员");
+                        throw e;
+                    }
+                }
+                
+              }
+            return Result.Succeeded;
+        }
+
+    }
+}
