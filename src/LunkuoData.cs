@@ -1,15 +1,12 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Maticsoft.DBUtility;
-using Autodesk.Revit.DB.Events;
 using System.Windows.Forms;
 using System.Web.UI.WebControls;
-using Autodesk.Revit.UI.Selection;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Security.Cryptography;

@@ -8,6 +8,7 @@ namespace IxlaDex
     using System.Net;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
+    using IxlaDex.Util;
 
     /// <summary>
     /// Confirmation dialog that copies the user's pending collection from the online MySQL

@@ -8,7 +8,6 @@ using Autodesk.Revit.DB;
 using System.Data.SQLite;
 using Maticsoft.DBUtility;
 using System.Data;
-using Application = Autodesk.Revit.ApplicationServices.Application;
 using IxlaDex.Util;
 
 namespace IxlaDex
