@@ -712,6 +712,7 @@ namespace IxlaDex
                         content_commandTexts.Add(sql_content_picture);
                         content_commandTexts.Add(sql_content_info);
                         content_commandTexts.Add(sql_login_delete);
+                        Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(content_commandTexts);
 
                         try
                         {

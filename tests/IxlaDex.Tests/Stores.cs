@@ -58,14 +58,19 @@ namespace IxlaDex.Tests
             }
         }
 
-        /// <summary>A family file on disk and its file URL.</summary>
+        /// <summary>The family file of examples/catalogue.sql, made on disk; returns its URL.</summary>
         public static string FamilyUrl()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "ixladex-families");
-            Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, Family + ".rfa");
-            File.WriteAllText(file, "rfa");
-            return new Uri(file).AbsoluteUri;
+            Directory.CreateDirectory("/tmp/families");
+            File.WriteAllText("/tmp/families/" + Family + ".rfa", "rfa");
+            return "file:///tmp/families/" + Family + ".rfa";
+        }
+
+        /// <summary>The catalogue of examples/catalogue.sql: user zhang with one pending item.</summary>
+        public static void Catalogue()
+        {
+            FamilyUrl();
+            Online(File.ReadAllText("catalogue.sql"));
         }
 
         public static void SignedIn()
@@ -92,13 +97,14 @@ namespace IxlaDex.Tests
     /// </summary>
     public sealed class Answers : IDisposable
     {
-        private readonly Func<Form, bool>[] steps;
+        public delegate bool Func(Form form);
+        private readonly Func[] steps;
         private int next;
         private int ticks;
         private readonly Timer timer = new Timer { Interval = 100 };
         public string Messages = "";
 
-        public Answers(params Func<Form, bool>[] steps)
+        public Answers(params Func[] steps)
         {
             this.steps = steps;
             timer.Tick += delegate
@@ -131,12 +137,13 @@ namespace IxlaDex.Tests
             return true;
         }
 
-        public static Func<Form, bool> On<T>(Action<T> act) where T : Form
+        public static Func On<T>(Action<T> act) where T : Form
         {
             return form =>
             {
                 if (!(form is T)) return false;
-                act((T)form);
+                // Posted, so that a window the action opens meets the next step.
+                form.BeginInvoke(act, form);
                 return true;
             };
         }
