@@ -7,7 +7,7 @@ using System.IO;
 
 namespace IxlaDex.Util
 {
-    class to:Page
+    public class to:Page
     {
         /// <summary>
         /// Sends DownLoad/aaa.txt in 100 KB chunks as an attachment. If the file does not exist,
