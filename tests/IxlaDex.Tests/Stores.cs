@@ -25,10 +25,10 @@ namespace IxlaDex.Tests
             SQLiteConnection.ClearAllPools();
             File.Delete("IxlaDex.db");
             Local(File.ReadAllText("IxlaDex.sql"));
-            Online("SET FOREIGN_KEY_CHECKS=0; DROP TRIGGER IF EXISTS fail_mark;" + string.Concat(Online("show tables").Split('\n').Select(t => "TRUNCATE TABLE `" + t + "`;")));
+            Online("DROP TRIGGER IF EXISTS fail_mark;" + string.Concat(Online("show tables").Split('\n').Select(t => "TRUNCATE TABLE `" + t + "`;")));
         }
 
-        /// <summary>Runs the statements on the local store; returns the first column of the last, rows joined by newlines.</summary>
+        /// <summary>Runs the statements on the local store; returns the first column of the first result with columns, rows joined by newlines.</summary>
         public static string Local(string sql)
         {
             using (var c = new SQLiteConnection(new ZUKUPath().ConnectionSqlite))
