@@ -76,7 +76,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction transaction = new Transaction(doc, "www");
+                        using Transaction transaction = new Transaction(doc, "www");
                         transaction.Start();
                         try
                         {

@@ -63,7 +63,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction tx = new Transaction(doc, "www");
+                        using Transaction tx = new Transaction(doc, "www");
                         // The transaction is started before LoadFamily because loading a family
                         // modifies the model.
                         tx.Start();

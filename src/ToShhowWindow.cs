@@ -79,7 +79,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction ta = new Transaction(docx, "www");
+                        using Transaction ta = new Transaction(docx, "www");
                         ta.Start();
 
                         try

@@ -87,7 +87,7 @@ namespace IxlaDex
                             MessageBox.Show("未选择");
                         }
                         else {
-                            Transaction transAction1 = new Transaction(doc, "www");
+                            using Transaction transAction1 = new Transaction(doc, "www");
                             // The transaction must be started before LoadFamily, because the
                             // document cannot be changed outside one.
                             transAction1.Start();

@@ -69,7 +69,7 @@ namespace IxlaDex
                         return Result.Succeeded;
                     }
                     //先执行事务
-                    Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(doc, "www");
+                    using Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(doc, "www");
                     transaction.Start();
 
                     try

@@ -76,7 +76,7 @@ namespace IxlaDex
                                 return Result.Succeeded;
                             }
                             //先执行事务--载入完毕，更新数据
-                            Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(doc, "www");
+                            using Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(doc, "www");
                             transaction.Start();
 
                             try
@@ -109,7 +109,7 @@ namespace IxlaDex
                                             MessageBox.Show("加入失败！");
                                             // An SQLite failure is rethrown after the message. The
                                             // outer catch handles only ApplicationException, so
-                                            // the transaction is left uncommitted.
+                                            // the transaction is rolled back.
                                             throw ex;
                                         }
                                     }

@@ -73,7 +73,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction transAction1 = new Transaction(doc, "www");
+                        using Transaction transAction1 = new Transaction(doc, "www");
                         // The transaction is started before LoadFamily because manual mode forbids
                         // changes outside a transaction.
                         transAction1.Start();
@@ -202,7 +202,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction transAction1 = new Transaction(doc, "www");
+                        using Transaction transAction1 = new Transaction(doc, "www");
                         // The transaction must be open before LoadFamily changes the document.
                         transAction1.Start();
                         try
@@ -317,7 +317,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction transAction1 = new Transaction(doc, "www");
+                        using Transaction transAction1 = new Transaction(doc, "www");
                         // Started before LoadFamily, as manual mode requires.
                         transAction1.Start();
                         try

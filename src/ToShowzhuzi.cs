@@ -72,7 +72,7 @@ namespace IxlaDex
                     }
                     else
                     {
-                        Transaction transAction1 = new Transaction(doc, "www");
+                        using Transaction transAction1 = new Transaction(doc, "www");
                         // Started before LoadFamily because the document is in manual transaction
                         // mode.
                         transAction1.Start();

@@ -72,7 +72,7 @@ namespace IxlaDex
                         else
                         {
 
-                            Transaction t = new Transaction(doc, "www");
+                            using Transaction t = new Transaction(doc, "www");
                             t.Start();
                             try
                             {

@@ -52,15 +52,25 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Transaction
+    public class Transaction : IDisposable
     {
         private readonly Document document;
+        private int loadedBefore = -1;
 
         public Transaction(Document document, string name) { this.document = document; }
 
-        public void Start() { document.InTransaction = true; }
+        public void Start() { document.InTransaction = true; loadedBefore = document.LoadedFamilies.Count; }
 
-        public void Commit() { document.InTransaction = false; }
+        public void Commit() { document.InTransaction = false; loadedBefore = -1; }
+
+        /// <summary>A transaction still started is rolled back: the families loaded in it are dropped.</summary>
+        public void Dispose()
+        {
+            if (loadedBefore < 0)
+                return;
+            document.LoadedFamilies.RemoveRange(loadedBefore, document.LoadedFamilies.Count - loadedBefore);
+            Commit();
+        }
     }
 }
 
