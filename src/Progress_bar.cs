@@ -5,6 +5,7 @@ namespace IxlaDex
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
+    using System.Linq;
     using System.Net;
     using System.Runtime.InteropServices;
     using System.Windows.Forms;
@@ -128,8 +129,7 @@ namespace IxlaDex
                     List<string> list = new List<string>();
                     List<string> id = new List<string>();
                     // list and id stay parallel to the result rows: entry j of each belongs to row
-                    // j. Later stages walk list again, so a content listed twice is processed
-                    // twice.
+                    // j. The first stage walks the rows; the later ones walk each content once.
                     for (int i = 0; i < dataSet_collection.Tables[0].Rows.Count; i++)
                     {
                         list.Add(dataSet_collection.Tables[0].Rows[i][1].ToString());
@@ -208,7 +208,7 @@ namespace IxlaDex
                                 int num = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSql(sql_plugDelete);
                                 if (num > 0)
                                 {
-                                    betinfo = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name) " + string.Concat(new object[]
+                                    betinfo = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name,content_attachment_type) " + string.Concat(new object[]
 									{
 										"values('",
 										webId,
@@ -234,6 +234,8 @@ namespace IxlaDex
 										categories_depth,
 										"','",
 										categories_all_level_name,
+										"','",
+										content_attachment_type,
 										"')"
 									});
                                     list2.Add(betinfo);
@@ -256,6 +258,7 @@ namespace IxlaDex
                             flag = false;
                         }
                     }
+                    list = list.Distinct().ToList();
                     // Stages run in order, and each runs only while flag is still true. One failed
                     // batch skips every later stage and falls through to the reset below.
                     if (flag)
@@ -828,7 +831,7 @@ namespace IxlaDex
             this.progressBar1.Location = new Point(20, 57);
             this.progressBar1.Name = "progressBar1";
             this.progressBar1.Size = new Size(327, 20);
-            this.progressBar1.Style = ProgressBarStyle.Marquee;
+            this.progressBar1.Style = ProgressBarStyle.Blocks;
             this.progressBar1.TabIndex = 0;
             this.label1.AutoSize = true;
             this.label1.BackColor = SystemColors.Control;

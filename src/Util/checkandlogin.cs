@@ -92,6 +92,7 @@ namespace IxlaDex.Util
                     b.label5.Text = falN;
                     b.label2.Text = "检测到后台有更新的数据，是否更新？";
                     b.ShowDialog();
+                    b.Dispose();
                }   
            }
            
@@ -253,10 +254,7 @@ namespace IxlaDex.Util
              }
              else if (ob == 12)
              {
-                 // This string has four parts, with a system level between the subcategory and the
-                 // discipline group, so the window must accept either three-part or four-part
-                 // strings.
-                 string s = "基础,采暖系统,暖通专业族,类型";
+                 string s = "基础,结构专业族,类型";
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();

@@ -25,7 +25,7 @@ namespace IxlaDex.Util
                 Response.Clear();
 
                 //打开要下载的文件，准备读取内容
-                var stream = File.OpenRead(filePath);
+                using var stream = File.OpenRead(filePath);
                 var length = stream.Length;
                 Response.ContentType = "application/octet-stream";
 

@@ -45,6 +45,18 @@ namespace IxlaDex.Tests
         }
 
         [Fact]
+        public void The_foundation_library_shows_the_structural_path()
+        {
+            SignedIn();
+            string path = null;
+            using (new Answers(Answers.On<ShowWindow>(w => { path = w.Controls[0].Text; w.Close(); })))
+            {
+                Run("ToShowjichu", new Document());
+            }
+            Assert.Equal("结构专业族 > 基础", path);
+        }
+
+        [Fact]
         public void Nothing_picked_or_already_loaded_or_cancelled_loads_nothing()
         {
             SignedIn();

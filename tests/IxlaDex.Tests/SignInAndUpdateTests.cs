@@ -65,6 +65,20 @@ namespace IxlaDex.Tests
         }
 
         [Fact]
+        public void A_content_with_two_versions_gets_its_info_pictures_and_parameters_once()
+        {
+            Catalogue();
+            SignedIn();
+            Online("INSERT INTO bim_content_version VALUES ('10010002', '门-单扇', 63, NOW(), '1,2,63', '建筑专业族,门', 0);"
+                + "INSERT INTO BIM_CONTENT_ATTACHMENT_VERSION VALUES ('10010002', '" + FamilyUrl() + "', 'rfa')");
+            using (new Answers(Click("yes"), Answers.On<ShowWindow>(w => w.Close())))
+            {
+                CommandTests.Run("ToShowDoor", new Document());
+            }
+            Assert.Equal("211111", Local(LocalTables));
+        }
+
+        [Fact]
         public void No_leaves_both_stores_unchanged()
         {
             Catalogue();
