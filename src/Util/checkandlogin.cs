@@ -40,7 +40,7 @@ namespace IxlaDex.Util
 
         }
         //定义变量用来判断是否为重新在更新页面点击的加载页面
-        public  bool isR = false;
+        public  bool isReload = false;
 
         //传参：对应具体类型的id   编号
         public void check(int ob ,Int32 num)
@@ -51,17 +51,17 @@ namespace IxlaDex.Util
            DataSet dt3 = DbHelperSqlite.Query(sql3);
            string sql2 = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
            DataSet dt7 = DbHelperSqlite.Query(sql2);
-           string fal ="";
-           string falI = "";
-           string falN = "";
+           string userName ="";
+           string userId = "";
+           string userLevel = "";
            // Row 0 must exist. With no logged-in row this throws, so callers first confirm that
            // BIM_LOGIN has a LOGIN_FLAG='1' row.
-           fal = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
-           falN = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-           falI = dt7.Tables[0].Rows[0]["BIM_USER_ID"].ToString();
-           // When isR is true the update check is skipped, which keeps the update prompt from
+           userName = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
+           userLevel = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
+           userId = dt7.Tables[0].Rows[0]["BIM_USER_ID"].ToString();
+           // When isReload is true the update check is skipped, which keeps the update prompt from
            // reopening while the catalogue is reopened from the update page.
-           if (!isR)
+           if (!isReload)
            {
                string sqlUP;
                sqlUP = "select count(*)";
@@ -77,7 +77,7 @@ namespace IxlaDex.Util
                // have an unpublished version with an rfa attachment, for this user only. The user
                // id is passed as a parameter rather than concatenated.
                sqlUP += "where bw.DEL_FLAG = 0 and bcv.PUBLISHING_FLAG=0 and bw.UPDATE_ACCESS=0 and bca.CONTENT_ATTACHMENT_TYPE='rfa' and bw.WEB_USER_ID=@userId";
-               DataSet dtUP = DbHelperMySQL.Query(sqlUP, new MySqlParameter("@userId", falI));
+               DataSet dtUP = DbHelperMySQL.Query(sqlUP, new MySqlParameter("@userId", userId));
                // count(*) always returns one row, so Rows[0][0] is present. Parse assumes the
                // value fits in an int.
                int upcount = int.Parse(dtUP.Tables[0].Rows[0][0].ToString());
@@ -86,13 +86,13 @@ namespace IxlaDex.Util
                     // The progress dialog receives the user id, name and level through its labels
                     // and asks whether to update. It is modal, so the catalogue window opens only
                     // after it closes.
-                    Progress_bar b = new Progress_bar();
-                    b.label3.Text = falI;
-                    b.label4.Text = fal;
-                    b.label5.Text = falN;
-                    b.label2.Text = "检测到后台有更新的数据，是否更新？";
-                    b.ShowDialog();
-                    b.Dispose();
+                    Progress_bar bar = new Progress_bar();
+                    bar.label3.Text = userId;
+                    bar.label4.Text = userName;
+                    bar.label5.Text = userLevel;
+                    bar.label2.Text = "检测到后台有更新的数据，是否更新？";
+                    bar.ShowDialog();
+                    bar.Dispose();
                }   
            }
            
@@ -109,10 +109,8 @@ namespace IxlaDex.Util
                  form.ShowDialog();
                  // path and contentgotorevit are read after ShowDialog returns. Until then the
                  // window has not set them.
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
                  
              }
              else if (ob == 2)
@@ -121,10 +119,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 3)
              {
@@ -134,11 +130,9 @@ namespace IxlaDex.Util
                  this.form = form;
                  form.ShowDialog();
                  //获取载入路径
-                 String path = form.paths;
-                 this.path = path;
+                 this.path = form.paths;
                  //获取列表参数
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 4)
              {
@@ -146,10 +140,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 5)
              {
@@ -157,10 +149,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 22)
              {
@@ -168,10 +158,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 6)
              {
@@ -179,10 +167,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 23)
              {
@@ -191,10 +177,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 7)
              {
@@ -202,10 +186,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 8)
              {
@@ -213,10 +195,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 9)
              {
@@ -224,10 +204,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
 
              else if (ob == 10)
@@ -236,10 +214,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 11)
              {
@@ -247,10 +223,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 12)
              {
@@ -258,10 +232,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 13)
              {
@@ -271,10 +243,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 24)
              {
@@ -282,10 +252,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
 
              else if (ob == 14)
@@ -294,10 +262,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 15)
              {
@@ -305,10 +271,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 16)
              {
@@ -316,10 +280,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 17)
              {
@@ -327,10 +289,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 18)
              {
@@ -338,10 +298,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 19)
              {
@@ -349,10 +307,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 20)
              {
@@ -360,10 +316,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 21)
              {
@@ -371,10 +325,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 40)
              {
@@ -384,10 +336,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 41)
              {
@@ -395,10 +345,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 42)
              {
@@ -406,10 +354,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 43)
              {
@@ -417,9 +363,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path; int a = form.getcontentgotorevit;
-                 contentgotorevit = a; 
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 44)
              {
@@ -427,10 +372,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 45)
              {
@@ -438,10 +381,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num,s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 46)
              {
@@ -449,10 +390,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 47)
              {
@@ -460,10 +399,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 48)
              {
@@ -471,10 +408,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 49)
              {
@@ -482,10 +417,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
              else if (ob == 50)
              {
@@ -494,10 +427,8 @@ namespace IxlaDex.Util
                  View.ShowWindow form = new View.ShowWindow(num, s);
                  this.form = form;
                  form.ShowDialog();
-                 String path = form.paths;
-                 this.path = path;
-                 int a = form.getcontentgotorevit;
-                 contentgotorevit = a;
+                 this.path = form.paths;
+                 contentgotorevit = form.getcontentgotorevit;
              }
 
         }
