@@ -25,9 +25,9 @@ namespace IxlaDex
         [STAThread]
         public string getyizukupath()
         {
-            IxlaDex.Util.ZUKUPath test = new IxlaDex.Util.ZUKUPath();
+            IxlaDex.Util.ZUKUPath path = new IxlaDex.Util.ZUKUPath();
 
-            return test.ConnectionSqlite;
+            return path.ConnectionSqlite;
         }
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
@@ -52,12 +52,12 @@ namespace IxlaDex
             {
                 String userLoginMsgCmd = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
                 DataSet loginUserMsgSet = DbHelperSqlite.Query(userLoginMsgCmd);
-                string bim_user_code = "";
-                string bim_user_lever = "";
+                string userName = "";
+                string userLevel = "";
                 // Rows[0] is safe only because the earlier query found at least one flagged row.
                 // If several rows are flagged, the first one is used.
-                bim_user_code = loginUserMsgSet.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
-                bim_user_lever = loginUserMsgSet.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
+                userName = loginUserMsgSet.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
+                userLevel = loginUserMsgSet.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
                checkandlogin yanzheng = new checkandlogin();
                 yanzheng.check(14, 411);
                 string GoToRevitPath = yanzheng.getpath;//返回安装路径
@@ -91,7 +91,7 @@ namespace IxlaDex
                             {
                                 
                                
-                                   string uploadtojobs = "update bim_plug_content set download='1' where content_id=@content_id";
+                                   string sqlupdate = "update bim_plug_content set download='1' where content_id=@content_id";
                                    using (SQLiteConnection mConnection = new SQLiteConnection(getyizukupath()))
                                    {
                                        
@@ -99,7 +99,7 @@ namespace IxlaDex
                                        mConnection.Open();
                                        try
                                        {
-                                           using (SQLiteCommand myCommand = new SQLiteCommand(uploadtojobs, mConnection))
+                                           using (SQLiteCommand myCommand = new SQLiteCommand(sqlupdate, mConnection))
                                            {
                                                // Prefixing "" turns a null id into an empty string,
                                                // so the parameter is never null.

@@ -28,9 +28,8 @@ namespace IxlaDex
     {   //获取我的易族库信息表的地址
         public string getyizukupath()
         {
-            ZUKUPath myifo = new ZUKUPath();
-            string path = myifo.ConnectionSqlite;
-            return path;
+            ZUKUPath path = new ZUKUPath();
+            return path.ConnectionSqlite;
         }
 
 
@@ -54,32 +53,32 @@ namespace IxlaDex
             {               //获取我的易族库信息库中存储的账号信息
                 string sql2 = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
                 DataSet ds2 = DbHelperSqlite.Query(sql2);
-                string text = "";
-                string text2 = "";
+                string userName = "";
+                string userLevel = "";
                 // Only the first signed-in row is read; the query above guarantees at least one
                 // row exists here.
-                text = ds2.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();//用户名称
-                text2 = ds2.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();//用户等级
+                userName = ds2.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();//用户名称
+                userLevel = ds2.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();//用户等级
 
-                checkandlogin my2 = new checkandlogin();
+                checkandlogin checkLogin = new checkandlogin();
                 // check shows the library browser; the chosen file path, the form and the content
-                // id are read back from my2 afterwards.
-                my2.check(2, 69);//调用检查模块
-                string path = my2.getpath;//获取族文件地址
-                ShowWindow uc = my2.getform;//获取form对象
+                // id are read back from checkLogin afterwards.
+                checkLogin.check(2, 69);//调用检查模块
+                string path = checkLogin.getpath;//获取族文件地址
+                ShowWindow form = checkLogin.getform;//获取form对象
                 // Anything other than OK (cancel or close) skips loading, so the document is never
                 // touched.
-                if (uc.DialogResult == System.Windows.Forms.DialogResult.OK)
+                if (form.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
 
-                    Document docx = commandData.Application.ActiveUIDocument.Document;
+                    Document doc = commandData.Application.ActiveUIDocument.Document;
                     if (path == "" || path == null)
                     {
                         System.Windows.Forms.MessageBox.Show("未选择");
                     }
                     else
                     {
-                        using Transaction ta = new Transaction(docx, "www");
+                        using Transaction ta = new Transaction(doc, "www");
                         ta.Start();
 
                         try
@@ -87,7 +86,7 @@ namespace IxlaDex
                             // LoadFamily returns false when the family could not be loaded, which
                             // here is treated as already present in the project; the database row
                             // is then left unchanged and the transaction still commits.
-                            if (docx.LoadFamily(path) == false)
+                            if (doc.LoadFamily(path) == false)
                                 System.Windows.Forms.MessageBox.Show("请查看是否已载入！");
 
                             else
@@ -103,7 +102,7 @@ namespace IxlaDex
                                         sq.Open();
                                         using (SQLiteCommand cmd = new SQLiteCommand(sqlup, sq))
                                         {
-                                            cmd.Parameters.AddWithValue("@contentId", Convert.ToString(my2.getcontentgotorevit));
+                                            cmd.Parameters.AddWithValue("@contentId", Convert.ToString(checkLogin.getcontentgotorevit));
                                             cmd.ExecuteNonQuery();
 
                                         }

@@ -48,11 +48,11 @@ namespace IxlaDex
             {
                  //判断软件是否登陆
                 String loginsql = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
-                var dsrxx = DbHelperSqlite.Query(loginsql);
+                var loginSet = DbHelperSqlite.Query(loginsql);
 
                 // No row with LOGIN_FLAG='1' means nobody is logged in, so only the login dialog
                 // is shown and nothing is loaded.
-                if (dsrxx.Tables[0].Rows.Count <= 0)
+                if (loginSet.Tables[0].Rows.Count <= 0)
                 {
                     // The pair (1, 63) is the same one passed to check below. Each command uses
                     // its own matching pair in both calls.
@@ -71,10 +71,10 @@ namespace IxlaDex
                     // above. If the table changes between the two queries, this line can throw.
                     datauser = ds.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
                     datalevel = ds.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-                    IxlaDex.Util.checkandlogin loglx = new IxlaDex.Util.checkandlogin();
-                    loglx.check(1,63);
-                    String path = loglx.getpath;
-                    IxlaDex.View.ShowWindow showform = loglx.getform;
+                    IxlaDex.Util.checkandlogin checkLogin = new IxlaDex.Util.checkandlogin();
+                    checkLogin.check(1,63);
+                    String path = checkLogin.getpath;
+                    IxlaDex.View.ShowWindow showform = checkLogin.getform;
                     // Anything other than OK, such as closing the window, ends the command without
                     // touching the model.
                     if (showform.DialogResult == DialogResult.OK) //符合条件执行
@@ -111,7 +111,7 @@ namespace IxlaDex
                                         conn.Open();
                                         using (var updatecom = new SQLiteCommand(sqlupdate, conn))
                                         {
-                                            updatecom.Parameters.AddWithValue("@contentId", loglx.getcontentgotorevit);
+                                            updatecom.Parameters.AddWithValue("@contentId", checkLogin.getcontentgotorevit);
                                             var rowsAffected = updatecom.ExecuteNonQuery();
                                             // Zero rows affected means no item has that content
                                             // id. This is not reported.

@@ -85,10 +85,8 @@ namespace IxlaDex
                                         //执行sql语句
                                         using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
                                         {
-                                            // Convert.ToString turns a null object into an empty
-                                            // string, so the parameter never receives null.
-                                            cmd.Parameters.AddWithValue("@content_id", Convert.ToString(check.getcontentgotorevit) ?? "");
-                                            int res = cmd.ExecuteNonQuery();
+                                            cmd.Parameters.AddWithValue("@content_id", Convert.ToString(check.getcontentgotorevit));
+                                            cmd.ExecuteNonQuery();
                                         }
                                     }
                                     catch (Exception e)

@@ -23,9 +23,8 @@ namespace IxlaDex
         //定义个获取SQLITE数据库地址的方法：
         public String getyizukupath()
         {
-            ZUKUPath zp = new ZUKUPath();
-            string a = zp.ConnectionSqlite;
-            return a;
+            ZUKUPath path = new ZUKUPath();
+            return path.ConnectionSqlite;
         }
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
@@ -47,10 +46,10 @@ namespace IxlaDex
                 //第一次是判断sqlite有无数据---有数据则取第一单的
                 string sql2 = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
                 DataSet dt7 = DbHelperSqlite.Query(sql2);
-            string fal = "";
-            string falN = "";
-            fal = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
-            falN = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
+            string userName = "";
+            string userLevel = "";
+            userName = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
+            userLevel = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
 
             checkandlogin ca = new checkandlogin();
                 ca.check(44, 225);//根据模块取值 取以2结尾的和picturebox一一对应
@@ -74,8 +73,7 @@ namespace IxlaDex
 
                     try
                     {
-                        bool a = doc.LoadFamily(path);
-                        if (a != true)
+                        if (!doc.LoadFamily(path))
                         {
                             MessageBox.Show("请查看是否已载入！");
                         }
@@ -88,9 +86,9 @@ namespace IxlaDex
                                 conn.Open();
                                 try
                                 {
-                                    using (SQLiteCommand cmdis = new SQLiteCommand(str, conn))
+                                    using (SQLiteCommand cmd = new SQLiteCommand(str, conn))
                                     {
-                                        int rows = cmdis.ExecuteNonQuery();
+                                        cmd.ExecuteNonQuery();
                                     }
                                 }
                                 catch (Exception ex)

@@ -28,9 +28,8 @@ namespace IxlaDex
         {
            // Returns the connection string for the local SQLite catalogue database. This is the
            // database the download flag is written to.
-           ZUKUPath zp=new ZUKUPath();
-           string a = zp.ConnectionSqlite;
-           return a;
+           ZUKUPath path = new ZUKUPath();
+           return path.ConnectionSqlite;
         }
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
@@ -50,10 +49,10 @@ namespace IxlaDex
                 //第一次是判断sqlite有无数据---有数据则取第一单的
                 string sql2 = "select * FROM BIM_LOGIN WHERE LOGIN_FLAG='1' ";
                 DataSet dt7 = DbHelperSqlite.Query(sql2);
-                   string fal ="";
-                    string falN = "";
-                    fal = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
-                    falN = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
+                   string userName ="";
+                    string userLevel = "";
+                    userName = dt7.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
+                    userLevel = dt7.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
                         checkandlogin ca = new checkandlogin();
                         // 8 and 704 pick the category branch and the window parameter in
                         // checkandlogin.check, so they must match an ob value handled there.
@@ -84,8 +83,7 @@ namespace IxlaDex
                                 // LoadFamily returns false when the family could not be loaded,
                                 // for example when it is already in the model. In that case the
                                 // download flag is left unchanged.
-                                bool a = doc.LoadFamily(path);
-                                if (a != true)
+                                if (!doc.LoadFamily(path))
                                 {
                                     MessageBox.Show("请查看是否已载入！");
                                 }
@@ -98,9 +96,9 @@ namespace IxlaDex
                                         conn.Open();
                                         try
                                         {
-                                            using (SQLiteCommand cmdis = new SQLiteCommand(str, conn))
+                                            using (SQLiteCommand cmd = new SQLiteCommand(str, conn))
                                             {
-                                                int rows = cmdis.ExecuteNonQuery();
+                                                cmd.ExecuteNonQuery();
                                             }
                                         }
                                         catch (Exception ex)

@@ -35,11 +35,11 @@ namespace IxlaDex
         {
             //判断软件是否登陆
             String loginsql = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
-            var dsrxx = DbHelperSqlite.Query(loginsql);
+            var loginSet = DbHelperSqlite.Query(loginsql);
          
             // If no row has LOGIN_FLAG='1', only the login dialog is shown, and the command
             // returns Succeeded.
-            if (dsrxx.Tables[0].Rows.Count <= 0)
+            if (loginSet.Tables[0].Rows.Count <= 0)
             {
                 // The pair given to Login must match the one given to check below, so that both
                 // open the same library entry.
@@ -59,10 +59,10 @@ namespace IxlaDex
                 // between would throw here.
                 datauser = ds.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
                 datalevel = ds.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-                IxlaDex.Util.checkandlogin loglx = new IxlaDex.Util.checkandlogin();
-                loglx.check(46,254);
-                String path = loglx.getpath;
-                IxlaDex.View.ShowWindow showform = loglx.getform;
+                IxlaDex.Util.checkandlogin checkLogin = new IxlaDex.Util.checkandlogin();
+                checkLogin.check(46,254);
+                String path = checkLogin.getpath;
+                IxlaDex.View.ShowWindow showform = checkLogin.getform;
                 // Any dialog result other than OK leaves the model and the database unchanged.
                 if (showform.DialogResult == DialogResult.OK) //符合条件执行
                 {
@@ -98,7 +98,7 @@ namespace IxlaDex
                                         conn.Open();
                                         using (var updatecom = new SQLiteCommand(sqlupdate, conn))
                                         {
-                                            updatecom.Parameters.AddWithValue("@contentId", loglx.getcontentgotorevit);
+                                            updatecom.Parameters.AddWithValue("@contentId", checkLogin.getcontentgotorevit);
                                             var rowsAffected = updatecom.ExecuteNonQuery();
                                             // Zero rows affected, meaning an unknown content id,
                                             // goes unreported. The success message still shows.
@@ -168,10 +168,10 @@ namespace IxlaDex
 
             //判断软件是否登陆
             String loginsql = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
-            var dsrxx = DbHelperSqlite.Query(loginsql);
+            var loginSet = DbHelperSqlite.Query(loginsql);
 
             // With no stored login, only the login dialog for (13, 345) opens.
-            if (dsrxx.Tables[0].Rows.Count <= 0)
+            if (loginSet.Tables[0].Rows.Count <= 0)
             {
                 using (Login child = new Login(13, 345))
                 {
@@ -188,10 +188,10 @@ namespace IxlaDex
                 // This depends on the first query having found at least one row.
                 datauser = ds.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
                 datalevel = ds.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-                IxlaDex.Util.checkandlogin loglx = new IxlaDex.Util.checkandlogin();
-                loglx.check(13, 345);
-                String path = loglx.getpath;
-                IxlaDex.View.ShowWindow showform = loglx.getform;
+                IxlaDex.Util.checkandlogin checkLogin = new IxlaDex.Util.checkandlogin();
+                checkLogin.check(13, 345);
+                String path = checkLogin.getpath;
+                IxlaDex.View.ShowWindow showform = checkLogin.getform;
                 // The command acts only when the window returns OK.
                 if (showform.DialogResult == DialogResult.OK) //符合条件执行
                 {
@@ -224,7 +224,7 @@ namespace IxlaDex
                                         {
                                             // This marks the same item whose file path was just
                                             // loaded.
-                                            updatecom.Parameters.AddWithValue("@contentId", loglx.getcontentgotorevit);
+                                            updatecom.Parameters.AddWithValue("@contentId", checkLogin.getcontentgotorevit);
                                             var rowsAffected = updatecom.ExecuteNonQuery();
                                             if (rowsAffected > 0) //表示执行成功
                                             {
@@ -284,9 +284,9 @@ namespace IxlaDex
         {
             //判断软件是否登陆
             String loginsql = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
-            var dsrxx = DbHelperSqlite.Query(loginsql);
+            var loginSet = DbHelperSqlite.Query(loginsql);
 
-            if (dsrxx.Tables[0].Rows.Count <= 0)
+            if (loginSet.Tables[0].Rows.Count <= 0)
             {
                 // The Login pair is kept equal to the one passed to check at the call below.
                 using (Login child = new Login(10, 707))
@@ -304,10 +304,10 @@ namespace IxlaDex
                 // Rows[0] assumes that the earlier count check found a row.
                 datauser = ds.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
                 datalevel = ds.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-                IxlaDex.Util.checkandlogin loglx = new IxlaDex.Util.checkandlogin();
-                loglx.check(10, 707);
-                String path = loglx.getpath;
-                IxlaDex.View.ShowWindow showform = loglx.getform;
+                IxlaDex.Util.checkandlogin checkLogin = new IxlaDex.Util.checkandlogin();
+                checkLogin.check(10, 707);
+                String path = checkLogin.getpath;
+                IxlaDex.View.ShowWindow showform = checkLogin.getform;
                 if (showform.DialogResult == DialogResult.OK) //符合条件执行
                 {
                     Document doc = commandData.Application.ActiveUIDocument.Document;
@@ -339,7 +339,7 @@ namespace IxlaDex
                                         {
                                             // Marks the loaded item as downloaded in the local
                                             // table.
-                                            updatecom.Parameters.AddWithValue("@contentId", loglx.getcontentgotorevit);
+                                            updatecom.Parameters.AddWithValue("@contentId", checkLogin.getcontentgotorevit);
                                             var rowsAffected = updatecom.ExecuteNonQuery();
                                             if (rowsAffected > 0) //表示执行成功
                                             {

@@ -37,11 +37,11 @@ namespace IxlaDex
         {
             //判断软件是否登陆
             String loginsql = "select * from BIM_LOGIN where LOGIN_FLAG='1'";
-            var dsrxx = DbHelperSqlite.Query(loginsql);
+            var loginSet = DbHelperSqlite.Query(loginsql);
 
             // With no stored login row, only the login dialog opens for this command's pair. No
             // family is loaded.
-            if (dsrxx.Tables[0].Rows.Count <= 0)
+            if (loginSet.Tables[0].Rows.Count <= 0)
             {
                 using (Login child = new Login(3, 70))
                 {
@@ -58,10 +58,10 @@ namespace IxlaDex
                 // This relies on the row found by the first query still being there.
                 datauser = ds.Tables[0].Rows[0]["BIM_USER_NAME"].ToString();
                 datalevel = ds.Tables[0].Rows[0]["BIM_USER_LEVER"].ToString();
-                IxlaDex.Util.checkandlogin loglx = new IxlaDex.Util.checkandlogin();
-                loglx.check(3,70);
-                String path = loglx.getpath;
-                IxlaDex.View.ShowWindow showform = loglx.getform;
+                IxlaDex.Util.checkandlogin checkLogin = new IxlaDex.Util.checkandlogin();
+                checkLogin.check(3,70);
+                String path = checkLogin.getpath;
+                IxlaDex.View.ShowWindow showform = checkLogin.getform;
                 if (showform.DialogResult == DialogResult.OK) //符合条件执行
                 {
                     Document doc = commandData.Application.ActiveUIDocument.Document;
@@ -99,7 +99,7 @@ namespace IxlaDex
                                             // The content id comes from the same check call that
                                             // produced the path. Together they identify one
                                             // library item.
-                                            updatecom.Parameters.AddWithValue("@contentId", loglx.getcontentgotorevit);
+                                            updatecom.Parameters.AddWithValue("@contentId", checkLogin.getcontentgotorevit);
                                             var rowsAffected = updatecom.ExecuteNonQuery();
                                             if (rowsAffected > 0) //表示执行成功
                                             {

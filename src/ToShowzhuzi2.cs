@@ -28,10 +28,8 @@ namespace IxlaDex
 
             // The connection string for the content database comes from ZUKUPath and is separate
             // from the login database queried through DbHelperSqlite.
-            ZUKUPath ss = new ZUKUPath();
-            string welratroPath="";
-            welratroPath = ss.ConnectionSqlite;
-            return welratroPath;
+            ZUKUPath path = new ZUKUPath();
+            return path.ConnectionSqlite;
         }
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
@@ -79,30 +77,30 @@ namespace IxlaDex
                                 // LoadFamily returns false when the family was not loaded, for
                                 // example when it is already in the model, so the database is only
                                 // updated after a load that succeeded.
-                                if (doc.LoadFamily(path ?? "") == false)
+                                if (doc.LoadFamily(path) == false)
                                 {
                                     MessageBox.Show("请查看是否已载入！");
                                 }
                                 else
                                 {
-                                    string sql00 = "update bim_plug_content set download='1' where content_id=@contentId";
-                                    using (SQLiteConnection welratroConn = new SQLiteConnection(getyizukupath()))
+                                    string sqlupdate = "update bim_plug_content set download='1' where content_id=@contentId";
+                                    using (SQLiteConnection conn = new SQLiteConnection(getyizukupath()))
                                         {
-                                            welratroConn.Open();
+                                            conn.Open();
                                             try
                                             {
-                                                using (SQLiteCommand m_localCommand00 = new SQLiteCommand(sql00, welratroConn))
+                                                using (SQLiteCommand cmd = new SQLiteCommand(sqlupdate, conn))
                                                 {
                                                     // The content id is bound as a parameter rather than
                                                     // pasted into the SQL text.
-                                                    m_localCommand00.Parameters.AddWithValue("@contentId", Convert.ToString(checkLogin.getcontentgotorevit));
-                                                    int result00 = m_localCommand00.ExecuteNonQuery();
+                                                    cmd.Parameters.AddWithValue("@contentId", Convert.ToString(checkLogin.getcontentgotorevit));
+                                                    cmd.ExecuteNonQuery();
                                                 }
 
                                             }
                                             catch (Exception e)
                                             {
-                                                welratroConn.Close();
+                                                conn.Close();
                                                 MessageBox.Show("加入失败！");
                                                 // Rethrowing leaves the using block and skips
                                                 // Commit, so the loaded family is not kept when the
