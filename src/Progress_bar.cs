@@ -75,8 +75,7 @@ namespace IxlaDex
 
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
-            ShowcontentForms owner = new ShowcontentForms(null,null,null);
-            owner = (ShowcontentForms)this.Owner;
+            ShowcontentForms owner = (ShowcontentForms)this.Owner;
         }
 
         private void Progress_bar_Load(object sender, System.EventArgs e)
@@ -122,23 +121,24 @@ namespace IxlaDex
                 {
                     this.progressBar1.Value += 3;
                 }
-                string betinfo = "";
+                string sql_plugInsert = "";
                 if (dataSet_collection.Tables[0].Rows.Count > 0)
                 {
                     flag = true;
-                    List<string> list = new List<string>();
-                    List<string> id = new List<string>();
-                    // list and id stay parallel to the result rows: entry j of each belongs to row
-                    // j. The first stage walks the rows; the later ones walk each content once.
+                    List<string> contentIds = new List<string>();
+                    List<string> collectionIds = new List<string>();
+                    // contentIds and collectionIds stay parallel to the result rows: entry j of each
+                    // belongs to row j. The first stage walks the rows; the later ones walk each
+                    // content once.
                     for (int i = 0; i < dataSet_collection.Tables[0].Rows.Count; i++)
                     {
-                        list.Add(dataSet_collection.Tables[0].Rows[i][1].ToString());
-                        id.Add(dataSet_collection.Tables[0].Rows[i][10].ToString());
+                        contentIds.Add(dataSet_collection.Tables[0].Rows[i][1].ToString());
+                        collectionIds.Add(dataSet_collection.Tables[0].Rows[i][10].ToString());
                     }
                     if (flag)
                     {
-                        List<string> list2 = new List<string>();
-                        for (int j = 0; j < list.Count; j++)
+                        List<string> plugCommandTexts = new List<string>();
+                        for (int j = 0; j < contentIds.Count; j++)
                         {
                             string webId = EscapeSql(dataSet_collection.Tables[0].Rows[j][0].ToString());
                             string content_id = EscapeSql(dataSet_collection.Tables[0].Rows[j][1].ToString());
@@ -163,7 +163,7 @@ namespace IxlaDex
                             int logins = int.Parse(dataSet_plug.Tables[0].Rows[0][0].ToString());
                             if (logins <= 0)
                             {
-                                betinfo = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name,content_attachment_type) " + string.Concat(new object[]
+                                sql_plugInsert = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name,content_attachment_type) " + string.Concat(new object[]
 								{
 									"values('",
 									webId,
@@ -193,7 +193,7 @@ namespace IxlaDex
 									content_attachment_type,
 									"')"
 								});
-                                list2.Add(betinfo);
+                                plugCommandTexts.Add(sql_plugInsert);
                                 if (this.progressBar1.Value < 17)
                                 {
                                     this.progressBar1.Value += 2;
@@ -208,7 +208,7 @@ namespace IxlaDex
                                 int num = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSql(sql_plugDelete);
                                 if (num > 0)
                                 {
-                                    betinfo = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name,content_attachment_type) " + string.Concat(new object[]
+                                    sql_plugInsert = "insert into bim_plug_content(web_user_id,content_id,content_name,categories_id,update_date,content_type,download,oftenuse,content_version_id,categories_name,content_attachment_link,categories_all_level_id,categories_depth,categories_all_level_name,content_attachment_type) " + string.Concat(new object[]
 									{
 										"values('",
 										webId,
@@ -238,7 +238,7 @@ namespace IxlaDex
 										content_attachment_type,
 										"')"
 									});
-                                    list2.Add(betinfo);
+                                    plugCommandTexts.Add(sql_plugInsert);
                                     if (this.progressBar1.Value < 17)
                                     {
                                         this.progressBar1.Value += 2;
@@ -246,8 +246,8 @@ namespace IxlaDex
                                 }
                             }
                         }
-                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(list2);
-                        if (i2 == list.Count)
+                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(plugCommandTexts);
+                        if (i2 == contentIds.Count)
                         {
                             flag = true;
                             this.label2.Text = "族数据更新完成";
@@ -258,18 +258,18 @@ namespace IxlaDex
                             flag = false;
                         }
                     }
-                    list = list.Distinct().ToList();
+                    contentIds = contentIds.Distinct().ToList();
                     // Stages run in order, and each runs only while flag is still true. One failed
                     // batch skips every later stage and falls through to the reset below.
                     if (flag)
                     {
-                        List<string> list3 = new List<string>();
+                        List<string> infoCommandTexts = new List<string>();
                         DataSet dataSet_info = new DataSet();
-                        for (int j = 0; j < list.Count; j++)
+                        for (int j = 0; j < contentIds.Count; j++)
                         {
                             // Content ids are parsed to int because they are appended unquoted to
                             // the MySQL queries. A non-numeric id throws FormatException.
-                            int content_ID = int.Parse(list[j].ToString());
+                            int content_ID = int.Parse(contentIds[j]);
                             string sql_infoSerch = "select ";
                             sql_infoSerch += "bc.CONTENT_ID ,bc.CONTENT_NAME,bt.CATEGORIES_ID,bt.CATEGORIES_NAME,bm.MANUFACTURERS_NAME,br.BRAND_NAME,bc.GREEN_BUILDING_FLG,bc.CONTENT_DESCRIPTION ";
                             sql_infoSerch += "from bim_content bc  ";
@@ -279,14 +279,14 @@ namespace IxlaDex
                             sql_infoSerch += "LEFT JOIN bim_manufacturers bm on bm.WEB_USER_ID=bwc.WEB_USER_ID  ";
                             // Only contents with SHARE_FLG = 1 and PUBLISH_FLG = 3 return a row.
                             // For any other content nothing is queued, and the stage still counts
-                            // as done when the batch result matches list3.
+                            // as done when the batch result matches infoCommandTexts.
                             sql_infoSerch = sql_infoSerch + "where bwc.DEL_FLAG = 0 and bc.SHARE_FLG = 1 and bc.PUBLISH_FLG = 3 and bc.CONTENT_ID=" + content_ID + " and bwc.WEB_USER_ID=" + this.getUserId();
                             dataSet_info = Maticsoft.DBUtility.DbHelperMySQL.Query(sql_infoSerch);
                             if (this.progressBar1.Value < 29)
                             {
                                 this.progressBar1.Value += 3;
                             }
-                            string text = "";
+                            string sql_infoInsert = "";
                             if (dataSet_info.Tables[0].Rows.Count > 0)
                             {
                                 string content_ID2 = EscapeSql(dataSet_info.Tables[0].Rows[0][0].ToString());
@@ -308,7 +308,7 @@ namespace IxlaDex
                                 int content_InfoCount = int.Parse(dataSet_infoCount.Tables[0].Rows[0][0].ToString());
                                 if (content_InfoCount <= 0)
                                 {
-                                    text = "insert into bim_content_info(content_id,content_name,categories_id,categories_name,manufacturers_name,brand_name,green_building_flg,content_description) " + string.Concat(new object[]
+                                    sql_infoInsert = "insert into bim_content_info(content_id,content_name,categories_id,categories_name,manufacturers_name,brand_name,green_building_flg,content_description) " + string.Concat(new object[]
 									{
 										"values('",
 										content_ID2,
@@ -328,7 +328,7 @@ namespace IxlaDex
 										content_Description,
 										"')"
 									});
-                                    list3.Add(text);
+                                    infoCommandTexts.Add(sql_infoInsert);
                                     if (this.progressBar1.Value < 29)
                                     {
                                         this.progressBar1.Value += 2;
@@ -340,7 +340,7 @@ namespace IxlaDex
                                     int i = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSql(sql_infoDelete);
                                     if (i > 0)
                                     {
-                                        text = "insert into bim_content_info(content_id,content_name,categories_id,categories_name,manufacturers_name,brand_name,green_building_flg,content_description) " + string.Concat(new object[]
+                                        sql_infoInsert = "insert into bim_content_info(content_id,content_name,categories_id,categories_name,manufacturers_name,brand_name,green_building_flg,content_description) " + string.Concat(new object[]
 										{
 											"values('",
 											content_ID2,
@@ -360,7 +360,7 @@ namespace IxlaDex
 											content_Description,
 											"')"
 										});
-                                        list3.Add(text);
+                                        infoCommandTexts.Add(sql_infoInsert);
                                         if (this.progressBar1.Value < 29)
                                         {
                                             this.progressBar1.Value += 2;
@@ -370,8 +370,8 @@ namespace IxlaDex
                             }
                         }
 
-                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(list3);
-                        if (i2 == list3.Count)
+                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(infoCommandTexts);
+                        if (i2 == infoCommandTexts.Count)
                         {
                             this.label2.Text = "族信息更新完成";
                             this.progressBar1.Value = 35;
@@ -383,18 +383,18 @@ namespace IxlaDex
                     }
                     if (flag)
                     {
-                        List<string> list4 = new List<string>();
+                        List<string> pictureCommandTexts = new List<string>();
                         DataSet dataSet = new DataSet();
-                        for (int j = 0; j < list.Count; j++)
+                        for (int j = 0; j < contentIds.Count; j++)
                         {
-                            int content_ID3 = int.Parse(list[j].ToString());
+                            int content_ID3 = int.Parse(contentIds[j]);
                             string sql_picSerch = "select CONTENT_ID,CONTENT_PIC_LINK as contentpiclink,MAIN_DISPLAY_FLAG from bim_content_pic where DEL_FLAG=0 and CONTENT_ID=" + content_ID3;
                             dataSet = Maticsoft.DBUtility.DbHelperMySQL.Query(sql_picSerch);
                             if (this.progressBar1.Value < 44)
                             {
                                 this.progressBar1.Value += 3;
                             }
-                            string betfor = "";
+                            string sql_picInsert = "";
                             if (dataSet.Tables[0].Rows.Count > 0)
                             {
                                 for (int k = 0; k < dataSet.Tables[0].Rows.Count; k++)
@@ -407,7 +407,7 @@ namespace IxlaDex
                                     int count = int.Parse(dataSet_picCount.Tables[0].Rows[0][0].ToString());
                                     if (count <= 0)
                                     {
-                                        betfor = string.Concat(new string[]
+                                        sql_picInsert = string.Concat(new string[]
 										{
 											"insert into bim_content_picture(content_id,content_pic_link,MAIN_DISPLAY_FLAG) values('",
 											content_ID,
@@ -417,7 +417,7 @@ namespace IxlaDex
 											main_Display_Flag,
 											"')"
 										});
-                                        list4.Add(betfor);
+                                        pictureCommandTexts.Add(sql_picInsert);
                                         if (this.progressBar1.Value < 44)
                                         {
                                             this.progressBar1.Value += 2;
@@ -434,7 +434,7 @@ namespace IxlaDex
                                         int num = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSql(sql_picDelete_);
                                         if (num > 0)
                                         {
-                                            betfor = string.Concat(new string[]
+                                            sql_picInsert = string.Concat(new string[]
 											{
 												"insert into bim_content_picture(content_id,content_pic_link,MAIN_DISPLAY_FLAG) values('",
 												content_ID,
@@ -444,7 +444,7 @@ namespace IxlaDex
 												main_Display_Flag,
 												"')"
 											});
-                                            list4.Add(betfor);
+                                            pictureCommandTexts.Add(sql_picInsert);
                                             if (this.progressBar1.Value < 44)
                                             {
                                                 this.progressBar1.Value += 2;
@@ -454,8 +454,8 @@ namespace IxlaDex
                                 }
                             }
                         }
-                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(list4);
-                        if (i2 == list4.Count)
+                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(pictureCommandTexts);
+                        if (i2 == pictureCommandTexts.Count)
                         {
                             this.label2.Text = "缩略图更新完成";
                             this.progressBar1.Value = 44;
@@ -467,11 +467,11 @@ namespace IxlaDex
                     }
                     if (flag)
                     {
-                        List<string> list5 = new List<string>();
+                        List<string> parameterCommandTexts = new List<string>();
                         DataSet dataSet2 = new DataSet();
-                        for (int j = 0; j < list.Count; j++)
+                        for (int j = 0; j < contentIds.Count; j++)
                         {
-                            int content_ID4 = int.Parse(list[j].ToString());
+                            int content_ID4 = int.Parse(contentIds[j]);
                             string sql_parameterQuery = "select bcp.CONTENT_ID,bdcp.DICT_CON_PARAM_NAME,bcp.CONTENT_PARAM_DATA ";
                             sql_parameterQuery += "from BIM_CONTENT_PARAM bcp ";
                             sql_parameterQuery += "LEFT JOIN bim_dict_con_param bdcp on bcp.DICT_CON_PARAM_ID=bdcp.DICT_CON_PARAM_ID ";
@@ -504,7 +504,7 @@ namespace IxlaDex
 											content_Param_Data,
 											"')"
 										});
-                                        list5.Add(sql_parameterInsert);
+                                        parameterCommandTexts.Add(sql_parameterInsert);
                                         if (this.progressBar1.Value < 65)
                                         {
                                             this.progressBar1.Value += 2;
@@ -530,7 +530,7 @@ namespace IxlaDex
 												content_Param_Data,
 												"')"
 											});
-                                            list5.Add(sql_parameterInsert);
+                                            parameterCommandTexts.Add(sql_parameterInsert);
                                             if (this.progressBar1.Value < 65)
                                             {
                                                 this.progressBar1.Value += 2;
@@ -540,8 +540,8 @@ namespace IxlaDex
                                 }
                             }
                         }
-                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(list5);
-                        if (i2 == list5.Count)
+                        int i2 = Maticsoft.DBUtility.DbHelperSqlite.ExecuteSqlTran(parameterCommandTexts);
+                        if (i2 == parameterCommandTexts.Count)
                         {
                             this.label2.Text = "缩略图更新完成";
                             this.progressBar1.Value = 65;
@@ -657,15 +657,15 @@ namespace IxlaDex
                     if (flag)
                     {
                         string sql_collectionUpdate = "";
-                        List<string> list6 = new List<string>();
-                        for (int j = 0; j < id.Count; j++)
+                        List<string> collectionCommandTexts = new List<string>();
+                        for (int j = 0; j < collectionIds.Count; j++)
                         {
-                            int collection_id = int.Parse(id[j].ToString());
+                            int collection_id = int.Parse(collectionIds[j]);
                             // Setting update_access to 1 takes these rows out of the first query's
                             // UPDATE_ACCESS=0 filter, so a later run skips contents already
                             // copied.
                             sql_collectionUpdate = "update bim_wu_collection set update_access=1 where WU_COLLECTION_ID=" + collection_id;
-                            list6.Add(sql_collectionUpdate);
+                            collectionCommandTexts.Add(sql_collectionUpdate);
                             // The last ceiling is 95 with a step of 4, so the bar reaches at most
                             // 98, still within 100.
                             if (this.progressBar1.Value < 95)
@@ -675,8 +675,8 @@ namespace IxlaDex
                         }
                         // This batch runs against MySQL, unlike the earlier ones, which write the
                         // local SQLite store.
-                        int i2 = Maticsoft.DBUtility.DbHelperMySQL.ExecuteSqlTran(list6);
-                        if (i2 == list6.Count)
+                        int i2 = Maticsoft.DBUtility.DbHelperMySQL.ExecuteSqlTran(collectionCommandTexts);
+                        if (i2 == collectionCommandTexts.Count)
                         {
                             flag = true;
                             this.label2.Text = "更新完成";
@@ -689,9 +689,6 @@ namespace IxlaDex
                     }
                     if (flag)
                     {
-                        string userid = label4.Text;
-                        string useraccessname = label5.Text;
-                        string uloggingonid = getUserId().ToString();
                         this.progressBar1.Value = 100;
                         this.label2.Text = "更新完成";
                         Close();
@@ -723,10 +720,10 @@ namespace IxlaDex
                             string updateRe_sql = "";
                             // Resets every fetched collection row, whether or not the marking step
                             // ran.
-                            for (int j = 0; j < id.Count; j++)
+                            for (int j = 0; j < collectionIds.Count; j++)
                             {
-                                int int_by = int.Parse(id[j].ToString());
-                                updateRe_sql = "update bim_wu_collection set UPDATE_ACCESS=0 where WU_COLLECTION_ID=" + int_by;
+                                int collection_id = int.Parse(collectionIds[j]);
+                                updateRe_sql = "update bim_wu_collection set UPDATE_ACCESS=0 where WU_COLLECTION_ID=" + collection_id;
                                 resetList.Add(updateRe_sql);
                             }
                             int i2 = Maticsoft.DBUtility.DbHelperMySQL.ExecuteSqlTran(resetList);
