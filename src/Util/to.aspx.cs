@@ -26,7 +26,6 @@ namespace IxlaDex.Util
 
                 //打开要下载的文件，准备读取内容
                 using var stream = File.OpenRead(filePath);
-                var length = stream.Length;
                 Response.ContentType = "application/octet-stream";
 
                 //通知浏览器下载文件而不是打开
@@ -34,18 +33,18 @@ namespace IxlaDex.Util
                     "attachment; filename=" + HttpUtility.UrlEncode(remoteFile));
 
                 //存储所需字节数量
-                var dataToRead = length;
+                var dataToRead = stream.Length;
 
                 //像客户端回送数据流
                 while (dataToRead > 0 && Response.IsClientConnected)
                 {
-                    var length2 = stream.Read(buffer, 0, Convert.ToInt32(1024 * 100));
-                    Response.OutputStream.Write(buffer, 0, length2);
+                    var bytesRead = stream.Read(buffer, 0, buffer.Length);
+                    Response.OutputStream.Write(buffer, 0, bytesRead);
                     Response.Flush();
 
                     // Subtracting the real count read, not the buffer size, makes the last partial
                     // chunk end the loop at exactly zero.
-                    dataToRead = dataToRead - length2;
+                    dataToRead = dataToRead - bytesRead;
 
                 }
                 Response.Close();

@@ -3,7 +3,7 @@ using System.Configuration;
 namespace Maticsoft.DBUtility
 {
     /// <summary>
-    /// 乙酸数据库链接字符
+    /// 数据库链接字符串
     /// </summary>
     public class PubConstant
     {
