@@ -63,8 +63,7 @@ namespace IxlaDex
         private bool IsConnected()
         {
             int Description = 0;
-            bool state = InternetGetConnectedState(out Description, 0);
-            return state;
+            return InternetGetConnectedState(out Description, 0);
         }
 
 
